@@ -1,0 +1,8 @@
+using System;
+
+internal static class Logging {
+// Writes one line to standard error: the level, then the message formatted with its args.
+internal static void Log(int level, string format, object[] args){
+	Console.Error.WriteLine(string.Concat(level.ToString(), " ", string.Format(format, args)));
+}
+}

@@ -1,0 +1,5 @@
+using Siemens.Engineering;
+
+internal class TiaSession {
+internal TiaPortal _TiaPortal;
+}
