@@ -17,9 +17,8 @@ private static Device _Station(string typeName, string cpuName, string cpuTypeNa
 }
 internal static void Main(){
 	OnlineProvider online1500 = new OnlineProvider();
-	online1500.Configuration.Modes.Add(new ConfigurationMode { Name = "PN/IE", PcInterfaces = {
-		new ConfigurationPcInterface { Name = "Intel(R) Ethernet", TargetInterfaces = { new ConfigurationTargetInterface { Name = "1 X1" } } },
-		new ConfigurationPcInterface { Name = "PLCSIM", TargetInterfaces = { new ConfigurationTargetInterface { Name = "1 X1" } } } } });
+	online1500.Configuration.Modes.Add(new ConfigurationMode { Name = "PN/IE", PcInterfaces = { new ConfigurationPcInterface { Name = "Ethernet",
+		TargetInterfaces = { new ConfigurationTargetInterface { Name = "X1" }, new ConfigurationTargetInterface { Name = "X2" } } } } });
 	OnlineProvider online1200 = new OnlineProvider();
 	OnlineProvider online300 = new OnlineProvider();
 	Project project = new Project();

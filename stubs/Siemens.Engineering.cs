@@ -1,7 +1,5 @@
-// A plain stand-in for TIA Portal's Openness API (Siemens.Engineering.dll), which only works
-// beside a running TIA Portal on Windows. It holds just the types and members that src/ uses, as
-// public fields and lists that a program fills in place of a running TIA Portal. With TIA Portal,
-// the real Siemens.Engineering.dll is referenced in its place.
+// A plain stand-in for TIA Portal's Openness API (Siemens.Engineering.dll): only what src/ uses, as
+// public fields and lists that a program fills in place of a running TIA Portal.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -10,7 +8,6 @@ using Siemens.Engineering.HW;
 
 namespace Siemens.Engineering {
 public class TiaPortal {
-// The running processes, registered by the program in place of the operating system.
 public static List<TiaPortalProcess> Processes = new List<TiaPortalProcess>();
 public List<Project> Projects = new List<Project>();
 public static IList<TiaPortalProcess> GetProcesses(){
@@ -33,7 +30,7 @@ public Dictionary<string, object> Attributes = new Dictionary<string, object>();
 public object GetAttribute(string name){
 	object value;
 	if(!Attributes.TryGetValue(name, out value)){
-		throw new EngineeringNotSupportedException(string.Concat("Attribute not supported: ", name));
+		throw new EngineeringNotSupportedException(name);
 		}
 	return value;
 }
@@ -102,9 +99,7 @@ public string Name;
 }
 namespace Siemens.Engineering.Compiler {
 public enum CompilerResultState {
-	Success,
-	Warning,
-	Error
+	Success, Warning, Error
 }
 public class CompilerResultMessage {
 public string Description;
