@@ -19,9 +19,7 @@ internal static int HRESULT_FROM_WIN32(uint x){
 }
 internal static int AttachToTiaPortal(int processId){
 	IList<TiaPortalProcess> processes;
-	object[] args = new object[1];
-	args[0] = processId;
-	Logging.Log(1, "AttachToTiaPortal processId={0}", args);
+	Logging.Log(1, "AttachToTiaPortal processId={0}", processId);
 	try {
 		// The old session is replaced before the search. If no process matches, the session is
 		// left without a portal.
@@ -56,11 +54,7 @@ internal static Dictionary<string, ConfigurationTargetInterface> _GetAllConnecti
 		foreach(ConfigurationMode mode in onlineProvider.Configuration.Modes){
 			foreach(ConfigurationPcInterface pcInterface in mode.PcInterfaces){
 				foreach(ConfigurationTargetInterface targetInterface in pcInterface.TargetInterfaces){
-					object[] args = new object[3];
-					args[0] = mode.Name;
-					args[1] = pcInterface.Name;
-					args[2] = targetInterface.Name;
-					Logging.Log(1, "Found connection mode={0} pcInterface={1} targetInterface={2}", args);
+					Logging.Log(1, "Found connection mode={0} pcInterface={1} targetInterface={2}", mode.Name, pcInterface.Name, targetInterface.Name);
 					// Keys read "mode: pcInterface ➤ target". If two paths give the same key, the
 					// later one overwrites the earlier.
 					connections[string.Concat(string.Concat(string.Concat(string.Concat(mode.Name, ": "), pcInterface.Name), " ➤ "), targetInterface.Name)] = targetInterface;
@@ -80,9 +74,7 @@ internal static void _GetAllPlcs(DeviceComposition deviceComposition, string pat
 				foreach(DeviceItem item in device.DeviceItems){
 					if(item.GetAttribute("TypeName").ToString().ToUpper().StartsWith("CPU ")){
 						string name = item.Name;
-						object[] args = new object[1];
-						args[0] = name;
-						Logging.Log(1, "Found PLC name={0}", args);
+						Logging.Log(1, "Found PLC name={0}", name);
 						// The dot separates group levels in the key, so a name that itself
 						// contains a dot is quoted. For example, group G with PLC a.b gives the
 						// key G."a.b".
@@ -179,9 +171,7 @@ internal static int GoOfflineAll(){
 		}
 }
 internal static void _PostConfigureDownload(DownloadConfiguration downloadCfg){
-	object[] args = new object[1];
-	args[0] = downloadCfg;
-	Logging.Log(1, "PostConfigureDownload: {0}", args);
+	Logging.Log(1, "PostConfigureDownload: {0}", downloadCfg);
 }
 internal static string _ConcatMessages(DownloadResultMessageComposition messages){
 	string result;
