@@ -57,7 +57,7 @@ internal static Dictionary<string, ConfigurationTargetInterface> _GetAllConnecti
 					Logging.Log(1, "Found connection mode={0} pcInterface={1} targetInterface={2}", mode.Name, pcInterface.Name, targetInterface.Name);
 					// Keys read "mode: pcInterface ➤ target". If two paths give the same key, the
 					// later one overwrites the earlier.
-					connections[string.Concat(string.Concat(string.Concat(string.Concat(mode.Name, ": "), pcInterface.Name), " ➤ "), targetInterface.Name)] = targetInterface;
+					connections[mode.Name + ": " + pcInterface.Name + " ➤ " + targetInterface.Name] = targetInterface;
 					}
 				}
 			}
@@ -79,7 +79,7 @@ internal static void _GetAllPlcs(DeviceComposition deviceComposition, string pat
 						// contains a dot is quoted. For example, group G with PLC a.b gives the
 						// key G."a.b".
 						if(name.Contains(".")){
-							name = string.Concat(string.Concat("\"", name), "\"");
+							name = "\"" + name + "\"";
 							}
 						// Add throws on a duplicate key, and that exception is not caught by the
 						// handler below.
@@ -99,11 +99,11 @@ internal static void _GetAllPlcs(DeviceUserGroupComposition deviceUserGroupCompo
 	foreach(DeviceUserGroup group in deviceUserGroupComposition){
 		name = group.Name;
 		if(name.Contains(".")){
-			name = string.Concat(string.Concat("\"", name), "\"");
+			name = "\"" + name + "\"";
 			}
-		_GetAllPlcs(group.Devices, string.Concat(string.Concat(path, name), "."), plcs, bIncludeLegacyPlcs);
+		_GetAllPlcs(group.Devices, path + name + ".", plcs, bIncludeLegacyPlcs);
 		// Nested groups extend the same dotted path.
-		_GetAllPlcs(group.Groups, string.Concat(string.Concat(path, name), "."), plcs, bIncludeLegacyPlcs);
+		_GetAllPlcs(group.Groups, path + name + ".", plcs, bIncludeLegacyPlcs);
 		}
 }
 internal static PlcSoftware _GetPlcSoftware(DeviceItem cpuItem){
