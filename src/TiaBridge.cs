@@ -15,7 +15,7 @@ internal static partial class TiaBridge {
 internal static int HRESULT_FROM_WIN32(uint x){
 	// Values that are zero or negative as an int pass through unchanged. Others keep their low 16
 	// bits under 0x80070000; for example, 5 becomes 0x80070005.
-	return (int)((int)x <= 0 ? x : (x & (uint)65535 | (uint)2147942400));
+	return (int)((int)x <= 0 ? x : (x & 0xFFFF | 0x80070000));
 }
 internal static int AttachToTiaPortal(int processId){
 	IList<TiaPortalProcess> processes;
